@@ -1,0 +1,250 @@
+using System;
+
+using CData = TransView.CData;
+using CPoint = TransView.CData.CPoint;
+
+namespace TransView
+{
+    /// <summary>
+    /// Holds the mesh grid points, indexed [x][y], with divnum_X+1 columns and divnum_Y+1 rows,
+    /// plus the undo stack for mesh shifts.
+    /// </summary>
+    internal class CMesh : IDisposable
+    {
+        private CData cData;
+
+		//--- 頂点データ ---
+        unsafe private tag_ATPOINT* StPt;   // 格子点位置決め情報
+        unsafe private clsStack* PtStack;   // 格子点の位置決め UNDO用
+
+		// アンマネージドリソースの解放 
+		private unsafe void DisposeUnManaged() {
+			// The stack's stackTop buffer is freed first, because its pointer can no longer be
+			// read once PtStack is deleted.
+			if (PtStack != null) {
+				unsafe {
+					void* vp = ((clsStack*)PtStack)->stackTop;
+					if (vp != null) {
+						Module1.delete(vp);
+					}
+					Module1.delete(PtStack);
+				}
+			}
+			Module1.delete(StPt);
+		}
+	
+		// マネージド、アンマネージドの両方を解放します
+		protected virtual void Dispose(bool disposing) {
+			if (disposing) {
+				DisposeUnManaged();
+			}
+		}
+
+		public void Dispose() {
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+
+		//=========== パブリックメソッド群 ==============
+
+		public void ImgOpen() {
+
+		}
+
+		public void ClearUndo() {
+			unsafe { ((clsStack*)PtStack)->stackPointer = -1;}
+		}
+
+		public void SetDef() {
+			CPoint[][] pt;
+			int x, y;
+			double w, h;
+			double xScl, yScl;
+
+			pt = cData.mesh;
+			w = cData.src_width;
+			h = cData.src_height;
+			xScl = w / cData.divnum_X;
+			yScl = h / cData.divnum_Y;
+
+			cData.ClearMesh();                  // 変形メッシュリストを空にする（初期状態にもどす）
+
+            for (y = 0; y <= cData.divnum_Y; y++) {
+                for (x = 0; x <= cData.divnum_X; x++) {
+                    // Points are spread evenly and truncated. With src_width 640 and divnum_X 8,
+                    // xScl is 80, so the last column lands on 640 and is clamped to 639.
+                    pt[x][y].x = (int)(x * xScl) + 0;
+                    pt[x][y].y = (int)(y * yScl) + 0;
+                    if (pt[x][y].x > cData.src_width - 1) {
+                        pt[x][y].x = cData.src_width - 1;
+                    }
+                    if (pt[x][y].y > cData.src_height - 1) {
+                        pt[x][y].y = cData.src_height - 1;
+                    }
+                }
+            }
+
+            // A reset makes earlier shift records meaningless, so the undo history is emptied.
+            unsafe{ ((clsStack*)PtStack)->stackPointer = -1;}
+
+            if (cData.btn_undo == true) {
+                cData.btn_undo = false;
+            }
+        }
+
+        public void ResetDefaults() {
+            SetDef();
+        }
+
+        public unsafe void XYposIncDec(int xinc, int yinc) {
+            int x, y;
+            CPoint[][] pt;
+
+            pt = cData.mesh;
+
+            for (y = 0; y <= cData.divnum_Y; y++) {
+                for (x = 0; x <= cData.divnum_X; x++) {
+                    pt[x][y].x += xinc;
+                    pt[x][y].y += yinc;
+                }
+            }
+
+            unsafe
+            {
+                //============== ATPOINT構造体のメンバ変数値設定 ============
+                StPt->xs = xinc;
+                StPt->ys = yinc;
+                StPt->style = tag_ENABLE_ID.IDUD_BTN_XYPOS;
+
+
+            }
+            // Records the shift amounts so it can be undone. The shifted points are not clamped
+            // and may leave the image.
+            Module1.sn(PtStack, (void*)StPt);		// stackにデータを保存する
+
+            cData.btn_undo = true;
+            cData.prm_changed = true;
+        }
+        //---- 移動,回転ボタンをマウスが離れた  ---
+
+        public void posset() {       // btn_up (mouse_ev)
+            // btn_undo stays true only from a shift until the mouse button is released.
+            if (cData.btn_undo == true) {
+                cData.btn_undo = false;
+            }
+        }
+
+        //---- 選択矩形の初期位に戻す ---
+        public void InitSetRect() {
+            // Corners are 0 top-left, 1 top-right, 2 bottom-left and 3 bottom-right, in inclusive
+            // pixels. A 640x480 source gives 639,479 for corner 3.
+            CPoint[] rect = cData.set_rect_point;
+
+            rect[0].x = 0;
+            rect[0].y = 0;
+
+            rect[1].x = cData.src_width - 1;
+            rect[1].y = 0;
+
+            rect[2].x = 0;
+            rect[2].y = cData.src_height - 1;
+
+            rect[3].x = cData.src_width - 1;
+            rect[3].y = cData.src_height - 1;
+        }
+
+
+        //---- メッシュデータを左右反転する ---
+        public void ReversalLeftAndRight() {
+            int x, y;
+            int xx, yy;
+            int dx, dy;
+
+            CPoint[][] mst;
+            CPoint[][] mdt;
+
+            dx = cData.divnum_X;
+            dy = cData.divnum_Y;
+
+            mdt = cData.mesh;
+            // The snapshot is fixed at 33x33, so divnum_X and divnum_Y must not exceed 32.
+            // cData.mesh must be at least 33x33, because all of it is copied.
+            mst = new CPoint[33][];
+            for (int i = 0; i < 33; ++i) {
+                mst[i] = new CPoint[33];
+            }
+
+            for (int i = 0; i < 33; ++i) {
+                for (int j = 0; j < 33; ++j) {
+                    mst[i][j] = new CPoint();
+                }
+            }
+
+            for (x = 0; x <= 32; x++) {
+                for (y = 0; y <= 32; y++) {
+                    mst[x][y].x = mdt[x][y].x;
+                    mst[x][y].y = mdt[x][y].y;
+                }
+            }
+
+            // The snapshot is needed because each column is read from its mirror. With dx 4,
+            // columns 0,1,2,3,4 take 4,3,2,1,0.
+            for (y = 0; y <= dy; y++) {
+                xx = 0;
+                yy = dx;
+                for (x = 0; x <= dx; x++) {
+                    mdt[xx][y].x = mst[yy][y].x;
+                    mdt[xx][y].y = mst[yy][y].y;
+                    xx++;
+                    yy--;
+                }
+            }
+        }
+
+        //---- メッシュデータを上下反転する ---
+        public void ReversalUpAndDown() {
+            int x, y;
+            int xx, yy;
+            int dy, dx;
+
+            CPoint[][] mst;
+            CPoint[][] mdt;
+
+            // Here dy holds the column count and dx the row count. Row xx takes row dx-xx from the
+            // snapshot.
+            dy = cData.divnum_X;
+            dx = cData.divnum_Y;
+
+            mdt = cData.mesh;
+            mst = new CPoint[33][];
+            for (int i = 0; i < 33; ++i) {
+                mst[i] = new CPoint[33];
+            }
+
+            for (int i = 0; i < 33; ++i) {
+                for (int j = 0; j < 33; ++j) {
+                    mst[i][j] = new CPoint();
+                }
+            }
+
+            for (x = 0; x <= 32; x++) {
+                for (y = 0; y <= 32; y++) {
+                    mst[x][y].x = mdt[x][y].x;
+                    mst[x][y].y = mdt[x][y].y;
+                }
+            }
+
+            xx = 0;
+            yy = dx;
+            for (x = 0; x <= dx; x++) {
+                for (y = 0; y <= dy; y++) {
+                    mdt[y][xx].x = mst[y][yy].x;
+                    mdt[y][xx].y = mst[y][yy].y;
+                }
+                xx++;
+                yy--;
+            }
+        }
+    }
+}
