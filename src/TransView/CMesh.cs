@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 using CData = TransView.CData;
 using CPoint = TransView.CData.CPoint;
@@ -16,6 +17,17 @@ namespace TransView
 		//--- 頂点データ ---
         unsafe private tag_ATPOINT* StPt;   // 格子点位置決め情報
         unsafe private clsStack* PtStack;   // 格子点の位置決め UNDO用
+
+		///コンストラクタ
+		unsafe public CMesh() {
+			cData = CData.getInstance();
+			StPt = (tag_ATPOINT*)Marshal.AllocHGlobal(sizeof(tag_ATPOINT));
+			PtStack = (clsStack*)Marshal.AllocHGlobal(sizeof(clsStack));
+			PtStack->stackTop = null;
+			PtStack->stackPointer = -1;
+			PtStack->stackSize = 0;
+			SetDef();
+		}
 
 		// アンマネージドリソースの解放 
 		private unsafe void DisposeUnManaged() {
@@ -126,6 +138,83 @@ namespace TransView
             cData.btn_undo = true;
             cData.prm_changed = true;
         }
+        //---- 格子点の移動を UNDO スタックに保存する（x, y は移動前の座標） ---
+        public unsafe void AddUndoStack(int x_idx, int y_idx, int x, int y) {
+            StPt->xs = x;
+            StPt->ys = y;
+            StPt->x_idx = x_idx;
+            StPt->y_idx = y_idx;
+            StPt->style = tag_ENABLE_ID.IDUD_PT_POS;
+            Module1.sn(PtStack, (void*)StPt);
+            cData.btn_undo = true;
+        }
+
+        //---- 反転を UNDO スタックに保存する（3:左右 4:上下） ---
+        public unsafe void AddUndoStack(int style) {
+            StPt->style = (tag_ENABLE_ID)style;
+            Module1.sn(PtStack, (void*)StPt);
+            cData.btn_undo = true;
+        }
+
+        //---- 最後の操作を元に戻す ---
+        public unsafe void Undo() {
+            int x, y;
+            CPoint[][] pt;
+
+            if (PtStack->stackPointer < 0) {
+                return;
+            }
+            tag_ATPOINT at = ((tag_ATPOINT*)PtStack->stackTop)[PtStack->stackPointer];
+            PtStack->stackPointer--;
+
+            pt = cData.mesh;
+            switch (at.style) {
+                case tag_ENABLE_ID.IDUD_PT_POS:
+                    pt[at.x_idx][at.y_idx].x = at.xs;
+                    pt[at.x_idx][at.y_idx].y = at.ys;
+                    break;
+                case tag_ENABLE_ID.IDUD_BTN_XYPOS:
+                    for (y = 0; y <= cData.divnum_Y; y++) {
+                        for (x = 0; x <= cData.divnum_X; x++) {
+                            pt[x][y].x -= at.xs;
+                            pt[x][y].y -= at.ys;
+                        }
+                    }
+                    break;
+                case tag_ENABLE_ID.IDUD_BTN_REV_H:
+                    ReversalLeftAndRight();
+                    cData.reversal_h = !cData.reversal_h;
+                    break;
+                case tag_ENABLE_ID.IDUD_BTN_REV_V:
+                    ReversalUpAndDown();
+                    cData.reversal_v = !cData.reversal_v;
+                    break;
+            }
+            cData.btn_undo = (PtStack->stackPointer >= 0);
+        }
+
+        //---- 領域設定の四隅の内側にメッシュを作成する ---
+        public void CreateMesh() {
+            int x, y;
+            double u, v;
+            CPoint[][] pt = cData.mesh;
+            CPoint[] rect = cData.set_rect_point;
+
+            for (y = 0; y <= cData.divnum_Y; y++) {
+                for (x = 0; x <= cData.divnum_X; x++) {
+                    u = (double)x / cData.divnum_X;
+                    v = (double)y / cData.divnum_Y;
+                    pt[x][y].x = (int)Math.Round((1 - u) * (1 - v) * rect[0].x + u * (1 - v) * rect[1].x
+                        + (1 - u) * v * rect[2].x + u * v * rect[3].x);
+                    pt[x][y].y = (int)Math.Round((1 - u) * (1 - v) * rect[0].y + u * (1 - v) * rect[1].y
+                        + (1 - u) * v * rect[2].y + u * v * rect[3].y);
+                }
+            }
+
+            ClearUndo();
+            cData.btn_undo = false;
+        }
+
         //---- 移動,回転ボタンをマウスが離れた  ---
 
         public void posset() {       // btn_up (mouse_ev)

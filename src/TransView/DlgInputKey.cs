@@ -39,6 +39,11 @@ namespace TransView
 		private System.Windows.Forms.Button button_cancel;
 		private System.ComponentModel.Container components = null;
 
+		public DlgInputKey()
+		{
+			InitializeComponent();
+		}
+
 		private void DisposeComponents()
 		{ System.ComponentModel.Container components = this.components;
 		  if (components != null)
@@ -535,6 +540,34 @@ namespace TransView
 			CData.getInstance().lisence_ok = true;
 
 			return 2;
+		}
+
+		/// <summary>
+		/// レジストリに登録済みのライセンスキーを検査します。
+		/// </summary>
+		/// <returns>true:正規ユーザー</returns>
+		public unsafe bool CheckLicense()
+		{
+			RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\KIT\Transview");
+			if (regkey == null)
+			{
+				return false;
+			}
+			string keystr = regkey.GetValue("Info") as string;
+			regkey.Close();
+			if (keystr == null)
+			{
+				return false;
+			}
+			System.IntPtr key = Marshal.StringToHGlobalAnsi(keystr);
+			try
+			{
+				return Key((sbyte*)key) >= 0;
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(key);
+			}
 		}
 
 		private unsafe int WriteRegistory(sbyte* key)

@@ -114,6 +114,13 @@ namespace TransView
 			}
 		}
 
+		private bool CheckGridViewPramData(string str)
+		{
+			// button_ok_Click の Convert.ToInt32 が受け付ける整数かどうか
+			int num;
+			return int.TryParse(str, out num);
+		}
+
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
 			if (!A_0)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Windows.Forms;
 
 
@@ -1068,6 +1069,16 @@ namespace TransView
 			this.msg_y = 5;
 			this.msg_disp_time = 600000;
 			tooltip.ShowAlways = false;
+
+			// 子コントロールにフォーカスがあっても、矢印キー、Tabキーを KeyDown に渡す
+			Stack<Control>	ctrls = new Stack<Control>();
+			ctrls.Push(this);
+			while(ctrls.Count > 0){
+				foreach(Control c in ctrls.Pop().Controls){
+					c.PreviewKeyDown += new PreviewKeyDownEventHandler(this.MainForm_PreviewKeyDown);
+					ctrls.Push(c);
+				}
+			}
 		}
 
 
@@ -1153,7 +1164,7 @@ namespace TransView
 			// 確認のダイアログ表示。[OK] なら領域設定の座標を全リセット
 			DialogResult ret = MessageBox.Show(this,"領域設定の座標をリセットします。よろしいですか？","TransView",MessageBoxButtons.YesNo,MessageBoxIcon.Information);
 			if(ret == DialogResult.Yes){
-				cMesh.init();
+				cMesh.ResetDefaults();
 				button_undo.Enabled=cData.btn_undo;			// Undo ボタン更新
 				// 上下左右反転ボタンの反転指定を解除
 				if(cData.reversal_h){
@@ -1356,6 +1367,68 @@ namespace TransView
 					pictureBox_out.Invalidate();
 				}
 			}// if(GetParam() >= 0)
+		}
+
+		// 出力/設定の値を読み込み、出力サイズと割付矩形を設定する
+		private int GetParam()
+		{
+			TextBox[]	box = {textBox_wholeSize_x,textBox_wholeSize_y,textBox_layout_sp_x,
+				textBox_layout_sp_y,textBox_layout_size_x,textBox_layout_size_y};
+			int[]	val = new int[box.Length];
+
+			for(int i = 0;i < box.Length;i++){
+				if(!int.TryParse(box[i].Text,out val[i])){
+					MessageBox.Show(this,"'" + box[i].Text + "'は整数ではありません。","TransView",
+						MessageBoxButtons.OK,MessageBoxIcon.Hand);
+					return -1;
+				}
+			}
+			// val: 全体サイズ x,y 割付始点 x,y 割付サイズ x,y
+			if((val[0] < 1) || (val[1] < 1) || (val[4] < 1) || (val[5] < 1)){
+				MessageBox.Show(this,"サイズには1以上の整数を指定してください。","TransView",
+					MessageBoxButtons.OK,MessageBoxIcon.Hand);
+				return -1;
+			}
+			if((val[2] < 0) || (val[3] < 0) || ((long)val[2] + val[4] > val[0]) || ((long)val[3] + val[5] > val[1])){
+				MessageBox.Show(this,"割付領域が全体サイズの外に出ています。","TransView",
+					MessageBoxButtons.OK,MessageBoxIcon.Hand);
+				return -1;
+			}
+
+			if((cData.canvas_width != val[0]) || (cData.canvas_height != val[1])){
+				cData.canvas_width = val[0];
+				cData.canvas_height = val[1];
+				cTrans.Init();
+			}
+			cTrans.SetDstRect(val[2],val[3],val[4],val[5]);
+
+			int	dsp_off2 = cData.dsp_off * 2;
+			pictureBox_out.Width = cData.canvas_width + dsp_off2;
+			pictureBox_out.Height = cData.canvas_height + dsp_off2;
+			return 0;
+		}
+
+		// [テーブル保存...]ボタン押下
+		private void button_Trans_table_save_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog	dlg = new SaveFileDialog();
+			dlg.Filter = "変換テーブル|*.txt";
+			if(dlg.ShowDialog() == DialogResult.OK){
+				saveCnvTable(dlg.FileName);
+			}
+			dlg.Dispose();
+		}
+
+		// 変換テーブルを保存する（1行目 "幅 高さ"、以降 出力1画素ごとに入力画像の "x y"）
+		private void saveCnvTable(string filename)
+		{
+			int[]	tbl = cData.cnv_tbl;
+			using(StreamWriter sw = new StreamWriter(filename)){
+				sw.WriteLine("{0} {1}",cData.canvas_width,cData.canvas_height);
+				for(int i = 0;i < cData.canvas_width * cData.canvas_height;i++){
+					sw.WriteLine("{0} {1}",tbl[i * 2],tbl[i * 2 + 1]);
+				}
+			}
 		}
 
 		private void checkBox_bilinear_on_CheckedChanged(object sender, System.EventArgs e)
@@ -1673,6 +1746,79 @@ namespace TransView
 			}
 		}// void DrawMeshOut(System.Windows.Forms.PaintEventArgs e)
 
+		// マウスボタン押下処理（格子点、領域設定中は四隅の選択）
+		new unsafe private void MouseDown()
+		{
+			Point	pos = pictureBox_in.PointToClient(Control.MousePosition);
+			int		mx = pos.X - cData.dsp_off;
+			int		my = pos.Y - cData.dsp_off;
+			bool	alt = ((Control.ModifierKeys & Keys.Alt) == Keys.Alt);
+			// Alt キーなしはポイントサイズ以内、ありは描画領域外でも一番近い点
+			long	min = alt ? long.MaxValue : cData.point_size * cData.point_size;
+			CData.CPoint	pt = null;
+			int		x_idx = 0;
+			int		y_idx = 0;
+
+			for(int ix = 0;ix <= (cData.set_rect ? 3 : cData.divnum_X);ix++){
+				for(int iy = 0;iy <= (cData.set_rect ? 0 : cData.divnum_Y);iy++){
+					CData.CPoint	p = cData.set_rect ? cData.set_rect_point[ix] : cData.mesh[ix][iy];
+					long	d = (long)(p.x - mx) * (p.x - mx) + (long)(p.y - my) * (p.y - my);
+					if(d <= min){
+						min = d;
+						pt = p;
+						x_idx = ix;
+						y_idx = iy;
+					}
+				}
+			}
+			if(pt == null){
+				return;
+			}
+
+			cData.x_idx = x_idx;
+			if(!cData.set_rect){
+				cData.y_idx = y_idx;
+			}
+			cData.edit_pt->x = pt.x;
+			cData.edit_pt->y = pt.y;
+			cData.on_move = 1;
+			ShowHelpMessage(alt ? help_msg2 : help_msg1);
+		}
+
+		// マウス移動処理（座標表示、選択した点のドラッグ）
+		new unsafe private void MouseMove()
+		{
+			Point	pos = pictureBox_in.PointToClient(Control.MousePosition);
+			int		mx = pos.X - cData.dsp_off;
+			int		my = pos.Y - cData.dsp_off;
+
+			label_xy1.Text = String.Format("{0}, {1}",mx,my);
+			if(cData.on_move != 1){
+				return;
+			}
+
+			// Ctrl キーは選択時の位置から移動量の大きい方向だけ
+			if((Control.ModifierKeys & Keys.Control) == Keys.Control){
+				if(Math.Abs(mx - cData.edit_pt->x) >= Math.Abs(my - cData.edit_pt->y)){
+					my = cData.edit_pt->y;
+				}else{
+					mx = cData.edit_pt->x;
+				}
+			}
+			CData.CPoint	pt = cData.set_rect ? cData.set_rect_point[cData.x_idx] : cData.mesh[cData.x_idx][cData.y_idx];
+			pt.x = mx;
+			pt.y = my;
+			cData.prm_changed = true;
+			pictureBox_in.Invalidate();
+		}
+
+		// 出力画面のマウス座標表示
+		private void MouseMoveOutput()
+		{
+			Point	pos = pictureBox_out.PointToClient(Control.MousePosition);
+			label_xy2.Text = String.Format("{0}, {1}",pos.X - cData.dsp_off,pos.Y - cData.dsp_off);
+		}
+
 		// マウスボタン解放処理
 		unsafe private void MouseUp()
 		{
@@ -1739,11 +1885,189 @@ namespace TransView
 			else{
 				MessageBox.Show(this,"未対応のピクセルフォーマットです。","TransView",MessageBoxButtons.OK,
 					MessageBoxIcon.Error);
+				src.Dispose();
+				return;
 			}
+			SetSrcImage(src,filename);
 			if(src != null) {
 				src.Dispose();
 			}
 		}
+		// [画像読込...]ボタン押下
+		private void button_img_read_Click(object sender, System.EventArgs e)
+		{
+			openFileDialog_img.Filter = "画像ファイル|*.bmp;*.png;*.jpg;*.jpeg;*.gif;*.tif;*.tiff|すべてのファイル|*.*";
+			if(openFileDialog_img.ShowDialog() == DialogResult.OK){
+				loadImagefile(openFileDialog_img.FileName);
+			}
+		}
+
+		// パレット画像の読込み（1画素1バイトのパレット番号にする）
+		private void get1bppImage(Bitmap src)
+		{
+			getIndexImage(src,1);
+		}
+		private void get4bppImage(Bitmap src)
+		{
+			getIndexImage(src,4);
+		}
+		private void get8bppImage(Bitmap src,int bytes)
+		{
+			getIndexImage(src,bytes * 8);
+		}
+		unsafe private void getIndexImage(Bitmap src,int bits)
+		{
+			int		width = src.Width;
+			int		height = src.Height;
+			byte[]	data = new byte[width * height];
+			int		mask = (1 << bits) - 1;
+
+			BitmapData	srcData = src.LockBits(new Rectangle(0,0,width,height),ImageLockMode.ReadOnly,src.PixelFormat);
+			for(int y = 0;y < height; y++){
+				byte*	line = (byte*)srcData.Scan0.ToPointer() + srcData.Stride * y;
+				for(int x = 0;x < width; x++){
+					// 1バイトの上位ビットが左の画素
+					int	bit = x * bits;
+					data[y * width + x] = (byte)((line[bit / 8] >> (8 - bits - (bit % 8))) & mask);
+				}
+			}
+			src.UnlockBits(srcData);
+
+			cData.src_image_data = data;
+			cData.src_pal = src.Palette;
+			cData.bit_count = 8;
+		}
+
+		// フルカラー画像の読込み（1画素 B,G,R の3バイトにする）
+		unsafe private void getRgbImage(Bitmap src,int bytes)
+		{
+			int		width = src.Width;
+			int		height = src.Height;
+			byte[]	data = new byte[width * height * 3];
+
+			BitmapData	srcData = src.LockBits(new Rectangle(0,0,width,height),ImageLockMode.ReadOnly,src.PixelFormat);
+			for(int y = 0;y < height; y++){
+				byte*	line = (byte*)srcData.Scan0.ToPointer() + srcData.Stride * y;
+				for(int x = 0;x < width; x++){
+					data[(y * width + x) * 3] = line[x * bytes];
+					data[(y * width + x) * 3 + 1] = line[x * bytes + 1];
+					data[(y * width + x) * 3 + 2] = line[x * bytes + 2];
+				}
+			}
+			src.UnlockBits(srcData);
+
+			cData.src_image_data = data;
+			cData.bit_count = 24;
+		}
+
+		// 読み込んだ画像を入力画像にする
+		private void SetSrcImage(Bitmap src,string filename)
+		{
+			cData.src_width = src.Width;
+			cData.src_height = src.Height;
+			cData.img_ok = true;
+			cData.tbl_ready = false;
+
+			if(bmpSrc != null){
+				bmpSrc.Dispose();
+			}
+			bmpSrc = new Bitmap(src);
+
+			int	dsp_off2 = cData.dsp_off * 2;
+			pictureBox_in.Width = cData.src_width + dsp_off2;
+			pictureBox_in.Height = cData.src_height + dsp_off2;
+
+			// 画像サイズでメッシュ初期化
+			cMesh.SetDef();
+			InitializeReversal();
+			button_undo.Enabled = cData.btn_undo;
+
+			toolStripStatusLabel_input_img_size.Text = String.Format("{0} x {1}",cData.src_width,cData.src_height);
+			toolStripStatusLabel_input_img_path.Text = filename;
+			UpdateEnableState();
+			pictureBox_in.Invalidate();
+		}
+
+		// パラメータ[保存...]ボタン押下
+		private void button_prm_save_Click(object sender, System.EventArgs e)
+		{
+			saveFileDialog_prm.Filter = "パラメータファイル|*.prm";
+			if(saveFileDialog_prm.ShowDialog() == DialogResult.OK){
+				saveParamfile(saveFileDialog_prm.FileName);
+			}
+		}
+
+		// パラメータ[開く...]ボタン押下
+		private void button_prm_open_Click(object sender, System.EventArgs e)
+		{
+			openFileDialog_prm.Filter = "パラメータファイル|*.prm|すべてのファイル|*.*";
+			if(openFileDialog_prm.ShowDialog() == DialogResult.OK){
+				try {
+					loadParamfile(openFileDialog_prm.FileName);
+				}catch(Exception ex){
+					MessageBox.Show(this,ex.Message,"TransView",MessageBoxButtons.OK,
+						MessageBoxIcon.Error);
+				}
+			}
+		}
+
+		// パラメータファイルの書込み（分割数 X,Y、左右・上下反転、格子点 "x y" を行ごとに）
+		private void saveParamfile(string filename)
+		{
+			using(StreamWriter sw = new StreamWriter(filename)){
+				sw.WriteLine(cData.divnum_X);
+				sw.WriteLine(cData.divnum_Y);
+				sw.WriteLine(cData.reversal_h ? 1 : 0);
+				sw.WriteLine(cData.reversal_v ? 1 : 0);
+				for(int y = 0;y <= cData.divnum_Y;y++){
+					for(int x = 0;x <= cData.divnum_X;x++){
+						sw.WriteLine("{0} {1}",cData.mesh[x][y].x,cData.mesh[x][y].y);
+					}
+				}
+			}
+			label_prm_name_1.Text = Path.GetFileName(filename);
+			label_prm_name_2.Text = label_prm_name_1.Text;
+			cData.prm_changed = false;
+		}
+
+		// パラメータファイルの読込み（内容が正しくなければ何も変えずに FormatException）
+		private void loadParamfile(string filename)
+		{
+			string[]	val = File.ReadAllText(filename).Split((char[])null,StringSplitOptions.RemoveEmptyEntries);
+			int[]	num = new int[val.Length];
+			bool	ok = true;
+
+			for(int i = 0;i < val.Length;i++){
+				ok &= int.TryParse(val[i],out num[i]);
+			}
+			if(!ok || (num.Length < 4) || (num[0] < 1) || (num[0] > 32) || (num[1] < 1) || (num[1] > 32)
+				|| (num.Length < 4 + (num[0] + 1) * (num[1] + 1) * 2)){
+				throw new FormatException("パラメータファイルではありません。");
+			}
+
+			cData.divnum_X = num[0];
+			cData.divnum_Y = num[1];
+			cData.reversal_h = (num[2] != 0);
+			cData.reversal_v = (num[3] != 0);
+			ReversalhUpdate();
+			ReversalvUpdate();
+			int	n = 4;
+			for(int y = 0;y <= cData.divnum_Y;y++){
+				for(int x = 0;x <= cData.divnum_X;x++){
+					cData.mesh[x][y].x = num[n++];
+					cData.mesh[x][y].y = num[n++];
+				}
+			}
+
+			cMesh.ClearUndo();
+			cData.btn_undo = false;
+			button_undo.Enabled = cData.btn_undo;
+			label_prm_name_1.Text = Path.GetFileName(filename);
+			label_prm_name_2.Text = label_prm_name_1.Text;
+			cData.prm_changed = false;
+			pictureBox_in.Invalidate();
+		}
+
 		//bitmap配列(必ず4byteアライン)を実体を分かって使えるようにビットマップに直します
 		unsafe private void MakeBitmap8bpp(byte* imgdata,int width,int height)
 		{
@@ -1929,6 +2253,63 @@ namespace TransView
 
 			// 再描画
 			pictureBox_in.Invalidate();
+		}
+
+		// 矢印キーで選択中の格子点を1画素移動、Tabキーで次の格子点を選択
+		private void MainForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if((tabControl.SelectedIndex != 0) || cData.set_rect || (cData.on_move == 1)){
+				return;
+			}
+			// 分割数が減っていたら範囲内に
+			cData.x_idx = Math.Min(cData.x_idx,cData.divnum_X);
+			cData.y_idx = Math.Min(cData.y_idx,cData.divnum_Y);
+
+			int	dx = 0;
+			int	dy = 0;
+			switch(e.KeyCode){
+				case Keys.Left:		dx = -1;	break;
+				case Keys.Right:	dx = 1;		break;
+				case Keys.Up:		dy = -1;	break;
+				case Keys.Down:		dy = 1;		break;
+				case Keys.Tab:
+					if(cData.x_idx < cData.divnum_X){
+						cData.x_idx++;
+					}else{
+						cData.x_idx = 0;
+						cData.y_idx = (cData.y_idx < cData.divnum_Y) ? cData.y_idx + 1 : 0;
+					}
+					e.Handled = true;
+					return;
+				default:
+					return;
+			}
+
+			CData.CPoint	pt = cData.mesh[cData.x_idx][cData.y_idx];
+			cMesh.AddUndoStack(cData.x_idx,cData.y_idx,pt.x,pt.y);
+			pt.x += dx;
+			pt.y += dy;
+			cData.prm_changed = true;
+			button_undo.Enabled = cData.btn_undo;
+			pictureBox_in.Invalidate();
+			e.Handled = true;
+		}
+
+		// 入力画面では矢印キー、Tabキーをフォーカス移動ではなく KeyDown に渡す
+		private void MainForm_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+		{
+			if(tabControl.SelectedIndex != 0){
+				return;
+			}
+			switch(e.KeyCode){
+				case Keys.Left:
+				case Keys.Right:
+				case Keys.Up:
+				case Keys.Down:
+				case Keys.Tab:
+					e.IsInputKey = true;
+					break;
+			}
 		}
 
 		// tooltipを使って、画面にメッセージを表示する

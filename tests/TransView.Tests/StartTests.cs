@@ -1,0 +1,34 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TransView.Tests
+{
+	public class StartTests : FormTest
+	{
+		[Fact]
+		public void StartsAsTrialCopyAndKeepsSettingsAfterClose()
+		{
+			Bitmap src = Helpers.Get<Bitmap>(form, "bmpSrc");
+			Assert.Equal(new Size(640, 480), src.Size);
+			Assert.Equal(Color.Black.ToArgb(), src.GetPixel(320, 240).ToArgb());
+			Assert.Equal(80, cData.mesh[1][1].x);
+			Assert.Equal(80, cData.mesh[1][1].y);
+			Assert.Equal(639, cData.mesh[8][6].x);
+			Assert.Equal(479, cData.mesh[8][6].y);
+			Assert.False(Helpers.Get<Button>(form, "button_undo").Enabled);
+			Assert.Equal("512", Helpers.Get<TextBox>(form, "textBox_layout_size_x").Text);
+			Assert.False(Helpers.Get<TextBox>(form, "textBox_layout_size_x").Enabled);
+
+			cData.point_size = 7;
+			cData.line_color = Color.Red;
+			form.Close();
+
+			Assert.True(form.IsDisposed);
+			CData next = CData.getInstance();
+			Assert.NotSame(cData, next);
+			Assert.Equal(7, next.point_size);
+			Assert.Equal(Color.Red.ToArgb(), next.line_color.ToArgb());
+		}
+	}
+}
