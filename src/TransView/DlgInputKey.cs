@@ -559,7 +559,7 @@ namespace TransView
 			{
 				return false;
 			}
-			System.IntPtr key = Marshal.StringToHGlobalAnsi(keystr);
+			IntPtr key = Marshal.StringToHGlobalAnsi(keystr);
 			try
 			{
 				return Key((sbyte*)key) >= 0;

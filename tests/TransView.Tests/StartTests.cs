@@ -20,15 +20,21 @@ namespace TransView.Tests
 			Assert.Equal("512", Helpers.Get<TextBox>(form, "textBox_layout_size_x").Text);
 			Assert.False(Helpers.Get<TextBox>(form, "textBox_layout_size_x").Enabled);
 
-			cData.point_size = 7;
+			int size = cData.point_size;
+			Color color = cData.line_color;
+			cData.point_size = 9;
 			cData.line_color = Color.Red;
 			form.Close();
 
 			Assert.True(form.IsDisposed);
 			CData next = CData.getInstance();
 			Assert.NotSame(cData, next);
-			Assert.Equal(7, next.point_size);
+			Assert.Equal(9, next.point_size);
 			Assert.Equal(Color.Red.ToArgb(), next.line_color.ToArgb());
+			// ユーザーの設定に戻す
+			next.point_size = size;
+			next.line_color = color;
+			next.Dispose();
 		}
 	}
 }
