@@ -165,6 +165,12 @@ namespace TransView
 			return (6 - whole_move_interval) * 40;
 		}
 
+		/// ファイルのフォルダ（レジストリから読んだフォルダはそのまま）
+		private static string FolderOf(string path)
+		{
+			return Directory.Exists(path) ? path : Path.GetDirectoryName(path);
+		}
+
 		/// ユーザー設定を保存し、メモリを解放する
 		unsafe public void Dispose()
 		{
@@ -174,11 +180,11 @@ namespace TransView
 				// 画像・設定ファイルは、次回そのフォルダから開く
 				if (!String.IsNullOrEmpty(img_path))
 				{
-					regkey.SetValue("img_path", Path.GetDirectoryName(img_path));
+					regkey.SetValue("img_path", FolderOf(img_path));
 				}
 				if (!String.IsNullOrEmpty(prm_path))
 				{
-					regkey.SetValue("prm_path", Path.GetDirectoryName(prm_path));
+					regkey.SetValue("prm_path", FolderOf(prm_path));
 				}
 				regkey.SetValue("point_size", point_size);
 				regkey.SetValue("whole_move_interval", whole_move_interval);

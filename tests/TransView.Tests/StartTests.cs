@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -22,8 +23,10 @@ namespace TransView.Tests
 
 			int size = cData.point_size;
 			Color color = cData.line_color;
+			string folder = cData.img_path;
 			cData.point_size = 9;
 			cData.line_color = Color.Red;
+			Helpers.Get<OpenFileDialog>(form, "openFileDialog_img").FileName = Path.Combine(Path.GetTempPath(), "a.bmp");
 			form.Close();
 
 			Assert.True(form.IsDisposed);
@@ -31,9 +34,16 @@ namespace TransView.Tests
 			Assert.NotSame(cData, next);
 			Assert.Equal(9, next.point_size);
 			Assert.Equal(Color.Red.ToArgb(), next.line_color.ToArgb());
+			// 次の起動でも、その次の起動でも最後のフォルダ
+			string temp = Path.GetDirectoryName(Path.Combine(Path.GetTempPath(), "a.bmp"));
+			Assert.Equal(temp, next.img_path);
+			next.Dispose();
+			next = CData.getInstance();
+			Assert.Equal(temp, next.img_path);
 			// ユーザーの設定に戻す
 			next.point_size = size;
 			next.line_color = color;
+			next.img_path = folder;
 			next.Dispose();
 		}
 	}
