@@ -204,10 +204,8 @@ namespace TransView
                 for (x = 0; x <= cData.divnum_X; x++) {
                     u = (double)x / cData.divnum_X;
                     v = (double)y / cData.divnum_Y;
-                    pt[x][y].x = (int)Math.Round((1 - u) * (1 - v) * rect[0].x + u * (1 - v) * rect[1].x
-                        + (1 - u) * v * rect[2].x + u * v * rect[3].x);
-                    pt[x][y].y = (int)Math.Round((1 - u) * (1 - v) * rect[0].y + u * (1 - v) * rect[1].y
-                        + (1 - u) * v * rect[2].y + u * v * rect[3].y);
+                    pt[x][y].x = (int)Math.Round(CTransform.Bilinear(u, v, rect[0].x, rect[1].x, rect[2].x, rect[3].x));
+                    pt[x][y].y = (int)Math.Round(CTransform.Bilinear(u, v, rect[0].y, rect[1].y, rect[2].y, rect[3].y));
                 }
             }
 

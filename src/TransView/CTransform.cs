@@ -124,8 +124,8 @@ namespace TransView
 					CData.CPoint p10 = mesh[ix + 1][iy];
 					CData.CPoint p01 = mesh[ix][iy + 1];
 					CData.CPoint p11 = mesh[ix + 1][iy + 1];
-					double sx = (1 - u) * (1 - v) * p00.x + u * (1 - v) * p10.x + (1 - u) * v * p01.x + u * v * p11.x;
-					double sy = (1 - u) * (1 - v) * p00.y + u * (1 - v) * p10.y + (1 - u) * v * p01.y + u * v * p11.y;
+					double sx = Bilinear(u, v, p00.x, p10.x, p01.x, p11.x);
+					double sy = Bilinear(u, v, p00.y, p10.y, p01.y, p11.y);
 					int nx = (int)Math.Floor(sx + 0.5);
 					int ny = (int)Math.Floor(sy + 0.5);
 					tbl[i * 2] = nx;
@@ -146,8 +146,8 @@ namespace TransView
 						double fy = Math.Min(Math.Max(sy - y0, 0), 1);
 						for (int b = 0; b < 3; b++)
 						{
-							double c = (1 - fx) * (1 - fy) * src[(y0 * sw + x0) * 3 + b] + fx * (1 - fy) * src[(y0 * sw + x1) * 3 + b]
-								+ (1 - fx) * fy * src[(y1 * sw + x0) * 3 + b] + fx * fy * src[(y1 * sw + x1) * 3 + b];
+							double c = Bilinear(fx, fy, src[(y0 * sw + x0) * 3 + b], src[(y0 * sw + x1) * 3 + b],
+								src[(y1 * sw + x0) * 3 + b], src[(y1 * sw + x1) * 3 + b]);
 							d[b] = (byte)(c + 0.5);
 						}
 					}
@@ -161,6 +161,12 @@ namespace TransView
 				}
 			}
 			return 0;
+		}
+
+		///四隅の値 (左上, 右上, 左下, 右下) の (u, v) でのバイリニア補間
+		public static double Bilinear(double u, double v, double p00, double p10, double p01, double p11)
+		{
+			return (1 - u) * (1 - v) * p00 + u * (1 - v) * p10 + (1 - u) * v * p01 + u * v * p11;
 		}
 
 		///-------- リソースの破棄
