@@ -1526,8 +1526,9 @@ namespace TransView
 
 			// 領域設定中は切り替えできない
 			if(cData.set_rect){
-				// 入力を押されたので出力に一瞬だけ移動してから戻ってくる.
+				// 入力タブのまま、出力への切り替えを取り消す.
 				tabControl.SelectedIndex = 0;
+				e.Cancel = true;
 			}
 		}
 		private void tabControl_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -1658,6 +1659,10 @@ namespace TransView
 				e.Graphics.FillRectangle(brush,pt[2].x+x,pt[2].y+x,pen_size,pen_size);
 				e.Graphics.FillRectangle(brush,pt[3].x+x,pt[3].y+x,pen_size,pen_size);
 
+				pen.Dispose();
+				pen2.Dispose();
+				pen3.Dispose();
+				brush.Dispose();
 				return;						// DrawMeshIn
 			}// if(!cData.set_rect)
 
@@ -1700,6 +1705,10 @@ namespace TransView
 					e.Graphics.FillRectangle(brush,pt2.x+x,pt2.y+x,pen_size,pen_size);
 				}
 			}
+			pen.Dispose();
+			pen2.Dispose();
+			pen3.Dispose();
+			brush.Dispose();
 		}//DrawMeshIn
 
 		// 変形画面の画像を表示
@@ -1744,6 +1753,7 @@ namespace TransView
 					e.Graphics.DrawLine(pen,pP2.x+dsp_off,pP2.y+dsp_off,pP1.x+dsp_off,pP1.y+dsp_off);
 				}
 			}
+			pen.Dispose();
 		}// void DrawMeshOut(System.Windows.Forms.PaintEventArgs e)
 
 		// マウスボタン押下処理（格子点、領域設定中は四隅の選択）

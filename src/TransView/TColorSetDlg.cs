@@ -201,6 +201,7 @@ namespace TransView
 			alpha = (byte)(ALPHA_MAX - numericUpDown_transparency.Value);
 			pen = new Pen(Color.FromArgb(alpha, (int)lineColor.R, (int)lineColor.G, (int)lineColor.B));
 			e.Graphics.DrawRectangle(pen, this.DrawRect);
+			pen.Dispose();
 		}
 
 		///透明度の値が変更された時

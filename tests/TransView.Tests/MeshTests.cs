@@ -120,5 +120,18 @@ namespace TransView.Tests
 			Assert.Equal(80, cData.mesh[1][1].y);
 			Assert.Equal(80, cData.mesh[2][1].y);
 		}
+
+		[Fact]
+		public void AreaSettingKeepsTheInputTab()
+		{
+			TabControl tab = Helpers.Get<TabControl>(form, "tabControl");
+			Helpers.Call(form, "button_grid_area_set_Click", null, EventArgs.Empty);
+			tab.SelectedIndex = 1;
+			Assert.Equal(0, tab.SelectedIndex);
+			Assert.False(tab.TabPages[1].Visible);
+			Helpers.Call(form, "button_grid_area_set_Click", null, EventArgs.Empty);
+			tab.SelectedIndex = 1;
+			Assert.Equal(1, tab.SelectedIndex);
+		}
 	}
 }
