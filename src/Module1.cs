@@ -50,7 +50,7 @@ internal static class Module1
 	/// <summary>
 	/// tag_ATPOINT を 1 つスタックに積む。一杯の時は配列を広げる
 	/// </summary>
-	public unsafe static void sn(clsStack* stack, void* data)
+	public unsafe static void StackPush(clsStack* stack, void* data)
 	{
 		if (stack->stackPointer + 1 >= stack->stackSize)
 		{
@@ -82,7 +82,7 @@ internal static class Module1
 	/// <summary>
 	/// 構築済みの文字列のヒープを解放し、newsize 文字を残して内部バッファに戻す
 	/// </summary>
-	public unsafe static void wc(std.NativeBuffer* target, bool built, uint newsize)
+	public unsafe static void Tidy(std.NativeBuffer* target, bool built, uint newsize)
 	{
 		byte* p = (byte*)target;
 		if (built && BUF_SIZE <= *(uint*)(p + 20))
@@ -99,7 +99,7 @@ internal static class Module1
 	/// <summary>
 	/// source の pos 文字目から最大 count 文字を target にコピーする
 	/// </summary>
-	public unsafe static void vy(std.NativeBuffer* target, std.NativeBuffer* source, uint pos, uint count)
+	public unsafe static void Assign(std.NativeBuffer* target, std.NativeBuffer* source, uint pos, uint count)
 	{
 		uint size = *(uint*)((byte*)source + 16);
 		if (pos > size)
@@ -113,7 +113,7 @@ internal static class Module1
 		{
 			byte* heap = (byte*)Marshal.AllocHGlobal((IntPtr)(num + 1));
 			Buffer.MemoryCopy(src, heap, num, num);
-			wc(target, true, 0);
+			Tidy(target, true, 0);
 			*(byte**)p = heap;
 			*(uint*)(p + 20) = num;
 		}

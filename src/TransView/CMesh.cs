@@ -133,7 +133,7 @@ namespace TransView
             }
             // Records the shift amounts so it can be undone. The shifted points are not clamped
             // and may leave the image.
-            Module1.sn(PtStack, (void*)StPt);		// stackにデータを保存する
+            Module1.StackPush(PtStack, (void*)StPt);		// stackにデータを保存する
 
             cData.btn_undo = true;
             cData.prm_changed = true;
@@ -145,14 +145,14 @@ namespace TransView
             StPt->x_idx = x_idx;
             StPt->y_idx = y_idx;
             StPt->style = tag_ENABLE_ID.IDUD_PT_POS;
-            Module1.sn(PtStack, (void*)StPt);
+            Module1.StackPush(PtStack, (void*)StPt);
             cData.btn_undo = true;
         }
 
         //---- 反転を UNDO スタックに保存する（3:左右 4:上下） ---
         public unsafe void AddUndoStack(int style) {
             StPt->style = (tag_ENABLE_ID)style;
-            Module1.sn(PtStack, (void*)StPt);
+            Module1.StackPush(PtStack, (void*)StPt);
             cData.btn_undo = true;
         }
 
