@@ -35,7 +35,7 @@ namespace TransView
 			// read once PtStack is deleted.
 			if (PtStack != null) {
 				unsafe {
-					void* vp = ((clsStack*)PtStack)->stackTop;
+					void* vp = PtStack->stackTop;
 					if (vp != null) {
 						Module1.delete(vp);
 					}
@@ -65,7 +65,7 @@ namespace TransView
 		}
 
 		public void ClearUndo() {
-			unsafe { ((clsStack*)PtStack)->stackPointer = -1;}
+			unsafe { PtStack->stackPointer = -1;}
 		}
 
 		public void SetDef() {
@@ -86,8 +86,8 @@ namespace TransView
                 for (x = 0; x <= cData.divnum_X; x++) {
                     // Points are spread evenly and truncated. With src_width 640 and divnum_X 8,
                     // xScl is 80, so the last column lands on 640 and is clamped to 639.
-                    pt[x][y].x = (int)(x * xScl) + 0;
-                    pt[x][y].y = (int)(y * yScl) + 0;
+                    pt[x][y].x = (int)(x * xScl);
+                    pt[x][y].y = (int)(y * yScl);
                     if (pt[x][y].x > cData.src_width - 1) {
                         pt[x][y].x = cData.src_width - 1;
                     }
@@ -98,7 +98,7 @@ namespace TransView
             }
 
             // A reset makes earlier shift records meaningless, so the undo history is emptied.
-            unsafe{ ((clsStack*)PtStack)->stackPointer = -1;}
+            unsafe{ PtStack->stackPointer = -1;}
 
             if (cData.btn_undo == true) {
                 cData.btn_undo = false;
@@ -133,7 +133,7 @@ namespace TransView
             }
             // Records the shift amounts so it can be undone. The shifted points are not clamped
             // and may leave the image.
-            Module1.StackPush(PtStack, (void*)StPt);		// stackにデータを保存する
+            Module1.StackPush(PtStack, StPt);		// stackにデータを保存する
 
             cData.btn_undo = true;
             cData.prm_changed = true;
@@ -145,14 +145,14 @@ namespace TransView
             StPt->x_idx = x_idx;
             StPt->y_idx = y_idx;
             StPt->style = tag_ENABLE_ID.IDUD_PT_POS;
-            Module1.StackPush(PtStack, (void*)StPt);
+            Module1.StackPush(PtStack, StPt);
             cData.btn_undo = true;
         }
 
-        //---- 反転を UNDO スタックに保存する（3:左右 4:上下） ---
-        public unsafe void AddUndoStack(int style) {
-            StPt->style = (tag_ENABLE_ID)style;
-            Module1.StackPush(PtStack, (void*)StPt);
+        //---- 反転を UNDO スタックに保存する（IDUD_BTN_REV_H:左右 IDUD_BTN_REV_V:上下） ---
+        public unsafe void AddUndoStack(tag_ENABLE_ID style) {
+            StPt->style = style;
+            Module1.StackPush(PtStack, StPt);
             cData.btn_undo = true;
         }
 

@@ -43,19 +43,19 @@ namespace TransView
 		///既定値に設定
 		unsafe public void SetDef()
 		{
-			((Rect*)cData.rc_dest)->left = 0;
-			((Rect*)cData.rc_dest)->top = 0;
-			((Rect*)cData.rc_dest)->right = cData.canvas_width - 1;
-			((Rect*)cData.rc_dest)->bottom = cData.canvas_height - 1;
+			cData.rc_dest->left = 0;
+			cData.rc_dest->top = 0;
+			cData.rc_dest->right = cData.canvas_width - 1;
+			cData.rc_dest->bottom = cData.canvas_height - 1;
 		}
 
 		///切り取り矩形を指定する
 		unsafe public int SetDstRect(int xs, int ys, int xsize, int ysize)
 		{
-			((Rect*)cData.rc_dest)->left = xs;
-			((Rect*)cData.rc_dest)->top	= ys;
-			((Rect*)cData.rc_dest)->right = xsize + xs - 1;
-			((Rect*)cData.rc_dest)->bottom = ysize + ys - 1;
+			cData.rc_dest->left = xs;
+			cData.rc_dest->top	= ys;
+			cData.rc_dest->right = xsize + xs - 1;
+			cData.rc_dest->bottom = ysize + ys - 1;
 			// Right and bottom are inclusive: xs 10 with xsize 100 gives right 109. The method
 			// always returns 0.
 			return 0;

@@ -1235,7 +1235,7 @@ namespace TransView
 			cMesh.ReversalLeftAndRight();
 
 			// Undoスタックに保存
-			cMesh.AddUndoStack(3);
+			cMesh.AddUndoStack(tag_ENABLE_ID.IDUD_BTN_REV_H);
 
 			// 再描画
 			pictureBox_in.Invalidate();
@@ -1258,7 +1258,7 @@ namespace TransView
 			cMesh.ReversalUpAndDown();
 
 			// Undoスタックに保存
-			cMesh.AddUndoStack(4);
+			cMesh.AddUndoStack(tag_ENABLE_ID.IDUD_BTN_REV_V);
 
 			// 再描画
 			pictureBox_in.Invalidate();

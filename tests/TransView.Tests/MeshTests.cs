@@ -51,10 +51,10 @@ namespace TransView.Tests
 
 			cData.reversal_h = true;
 			cMesh.ReversalLeftAndRight();
-			cMesh.AddUndoStack(3);
+			cMesh.AddUndoStack(tag_ENABLE_ID.IDUD_BTN_REV_H);
 			cData.reversal_v = true;
 			cMesh.ReversalUpAndDown();
-			cMesh.AddUndoStack(4);
+			cMesh.AddUndoStack(tag_ENABLE_ID.IDUD_BTN_REV_V);
 			Assert.Equal(5, cData.mesh[7][4].x);
 
 			cMesh.Undo();
