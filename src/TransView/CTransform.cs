@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using CData = TransView.CData;
 
 namespace TransView
@@ -26,9 +25,7 @@ namespace TransView
 		/// <summary>
 		/// リソースをクリーンアップする
 		/// </summary>
-		protected virtual void Dispose(
-			[MarshalAs(UnmanagedType.U1)]
-		bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 

@@ -3,7 +3,6 @@ namespace TransView
 	using System;
 	using System.ComponentModel;
 	using System.Drawing;
-	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 
 	public partial class DlgPosSet : Form
@@ -121,11 +120,11 @@ namespace TransView
 			return int.TryParse(str, out num);
 		}
 
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose(bool disposing)
 		{
-			if (!A_0)
+			if (!disposing)
 			{
-				base.Dispose(A_0);
+				base.Dispose(disposing);
 				return;
 			}
 			else
