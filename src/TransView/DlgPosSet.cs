@@ -45,59 +45,58 @@ namespace TransView
 
 		private void button_ok_Click(object sender, EventArgs e)
 		{
-			int num;
-			int num1;
-			CData.CPoint cPoint;
-			int num2;
-			int num3;
-			int num5;
-			int num4 = CData.getInstance().divnum_X;
-			num2 = CData.getInstance().divnum_Y;
-			CData.CPoint[][] cPointArrayArray = CData.getInstance().mesh;
-			if ((num2 + 2) > 1)
+			int line;
+			int col;
+			CData.CPoint pt;
+			int divY;
+			int valX;
+			int valY;
+			int divX = CData.getInstance().divnum_X;
+			divY = CData.getInstance().divnum_Y;
+			CData.CPoint[][] mesh = CData.getInstance().mesh;
+			if ((divY + 2) > 1)
 			{
-				num = 0;
+				line = 0;
 				do
 				{
-					num1 = 0;
-					if ((num4 * 2 + 2) > 0)
+					col = 0;
+					if ((divX * 2 + 2) > 0)
 					{
 						do
 						{
-							// Row 0 holds the X/Y labels, so grid row num+1 holds mesh line num;
+							// Row 0 holds the X/Y labels, so mesh line `line` sits in grid row line + 1;
 							// each mesh column takes a column pair, X then Y.
-							string str = this.dataGridView[num1, num + 1].Value.ToString();
-							string str1 = this.dataGridView[num1 + 1, num + 1].Value.ToString();
+							string strX = this.dataGridView[col, line + 1].Value.ToString();
+							string strY = this.dataGridView[col + 1, line + 1].Value.ToString();
 							// Convert.ToInt32 throws if a cell's text is not a whole number.
-							num3 = Convert.ToInt32(str);
-							num5 = Convert.ToInt32(str1);
+							valX = Convert.ToInt32(strX);
+							valY = Convert.ToInt32(strY);
 							// The column index halved gives the mesh column: with divnum_X = 3
 							// there are 8 columns, and column 6 reads mesh[3].
-							cPoint = cPointArrayArray[num1 >> 1][num];
-							if (cPoint.x != num3 || cPoint.y != num5)
+							pt = mesh[col >> 1][line];
+							if (pt.x != valX || pt.y != valY)
 							{
 								// The flag is raised only when a value really differs, so an
 								// unchanged OK leaves it as it was.
 								CData.getInstance().prm_changed = true;
 							}
-							cPointArrayArray[num1 >> 1][num].x = num3;
-							cPointArrayArray[num1 >> 1][num].y = num5;
-							num1 += 2;
+							mesh[col >> 1][line].x = valX;
+							mesh[col >> 1][line].y = valY;
+							col += 2;
 						}
-						while (num1 < (num4 * 2 + 2));
+						while (col < (divX * 2 + 2));
 					}
-					num++;
+					line++;
 				}
-				while ((num + 1) < (num2 + 2));
+				while ((line + 1) < (divY + 2));
 			}
-			CData.getInstance().mesh = cPointArrayArray;
+			CData.getInstance().mesh = mesh;
 			base.Close();
 		}
 
 		private void dataGridView_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
 		{
 			string str;
-			string str1;
 			DataGridView dataGridView = (DataGridView)sender;
 			// Only edited, existing rows are checked.
 			if (e.RowIndex != dataGridView.NewRowIndex && dataGridView.IsCurrentCellDirty)
@@ -107,8 +106,7 @@ namespace TransView
 				{
 					// Cancelling keeps the edit open until the entry parses.
 					e.Cancel = true;
-					str1 = "'";
-					MessageBox.Show(this, string.Concat(string.Concat(str1, str), str1, "は整数ではありません。"), "TransView", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(this, "'" + str + "'は整数ではありません。", "TransView", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 		}
@@ -143,115 +141,113 @@ namespace TransView
 
 		private void DlgPosSet_Load(object sender, EventArgs e)
 		{
-			int num;
-			int num1;
-			int num2;
-			int num3;
-			int num4;
-			int num5;
-			int num6;
-			int num7;
-			uint num8;
-			CData.CPoint[][] cPointArrayArray;
+			int i;
+			int divX;
+			int col;
+			int dataCol;
+			int ix;
+			int divY;
+			int dataRow;
+			int row;
+			int meshX;
+			CData.CPoint[][] mesh;
 			CData cData = CData.getInstance();
-			num1 = cData.divnum_X;
-			num5 = cData.divnum_Y;
+			divX = cData.divnum_X;
+			divY = cData.divnum_Y;
 			this.dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 			this.dataGridView.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
 			this.dataGridView.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.DisableResizing;
 			this.dataGridView.Rows.Clear();
 			this.dataGridView.Columns.Clear();
-			num4 = 0;
-			if ((num1 + 1) > 0)
+			ix = 0;
+			if ((divX + 1) > 0)
 			{
 				do
 				{
 					// Each grid line gets an X and a Y column, and only the X column carries the
 					// index as its header.
-					this.dataGridView.Columns.Add(num4.ToString(), num4.ToString());
-					this.dataGridView.Columns.Add(num4.ToString(), "  ");
-					num4++;
+					this.dataGridView.Columns.Add(ix.ToString(), ix.ToString());
+					this.dataGridView.Columns.Add(ix.ToString(), "  ");
+					ix++;
 				}
-				while (num4 < (num1 + 1));
+				while (ix < (divX + 1));
 			}
-			if ((num5 + 2) > 0)
+			if ((divY + 2) > 0)
 			{
 				// There is one label row plus divnum_Y + 1 data rows.
-				num7 = num5 + 2;
+				row = divY + 2;
 				do
 				{
 					this.dataGridView.Rows.Add();
-					num7--;
+					row--;
 				}
-				while ((uint)num7 > 0);
+				while (row > 0);
 			}
-			num7 = 1;
-			if ((num5 + 2) > 1)
+			row = 1;
+			if ((divY + 2) > 1)
 			{
 				do
 				{
-					num = num7 - 1;
+					i = row - 1;
 					// Data row n is labelled n - 1, its mesh line index.
-					this.dataGridView.Rows[num7].HeaderCell.Value = num.ToString();
-					num7++;
+					this.dataGridView.Rows[row].HeaderCell.Value = i.ToString();
+					row++;
 				}
-				while (num7 < (num5 + 2));
+				while (row < (divY + 2));
 			}
 			this.dataGridView.RowHeadersWidth = 48;
-			num2 = 0;
-			if ((num1 * 2 + 2) > 0)
+			col = 0;
+			if ((divX * 2 + 2) > 0)
 			{
 				do
 				{
-					Color controlColor = SystemColors.Control;
-					this.dataGridView[num2, 0].Style.BackColor = controlColor;
-					this.dataGridView[num2, 0].Value = "X";
-					this.dataGridView[num2, 0].ReadOnly = true;
-					controlColor = SystemColors.Control;
-					this.dataGridView[num2 + 1, 0].Style.BackColor = controlColor;
-					this.dataGridView[num2 + 1, 0].Value = "Y";
-					this.dataGridView[num2 + 1, 0].ReadOnly = true;
-					num2 += 2;
+					this.dataGridView[col, 0].Style.BackColor = SystemColors.Control;
+					this.dataGridView[col, 0].Value = "X";
+					this.dataGridView[col, 0].ReadOnly = true;
+					this.dataGridView[col + 1, 0].Style.BackColor = SystemColors.Control;
+					this.dataGridView[col + 1, 0].Value = "Y";
+					this.dataGridView[col + 1, 0].ReadOnly = true;
+					col += 2;
 				}
-				while (num2 < (num1 * 2 + 2));
+				while (col < (divX * 2 + 2));
 			}
 			this.dataGridView.MultiSelect = false;
 			this.dataGridView.AllowUserToResizeColumns = false;
 			this.dataGridView.AllowUserToResizeRows = false;
-			cPointArrayArray = CData.getInstance().mesh;
-			num6 = 1;
-			if ((num5 + 2) > 1)
+			mesh = CData.getInstance().mesh;
+			dataRow = 1;
+			if ((divY + 2) > 1)
 			{
 				do
 				{
-					num3 = 0;
-					if ((num1 * 2 + 2) > 0)
+					dataCol = 0;
+					if ((divX * 2 + 2) > 0)
 					{
 						do
 						{
-							num8 = (uint)(num3 >> 1);
-							this.dataGridView[num3, num6].Value = cPointArrayArray[num8][num6 - 1].x;
-							this.dataGridView[num3 + 1, num6].Value = cPointArrayArray[num8][num6 - 1].y;
-							num3 += 2;
+							meshX = dataCol >> 1;
+							this.dataGridView[dataCol, dataRow].Value = mesh[meshX][dataRow - 1].x;
+							this.dataGridView[dataCol + 1, dataRow].Value = mesh[meshX][dataRow - 1].y;
+							dataCol += 2;
 						}
-						while (num3 < (num1 * 2 + 2));
+						while (dataCol < (divX * 2 + 2));
 					}
-					num6++;
+					dataRow++;
 				}
-				while (num6 < (num5 + 2));
+				while (dataRow < (divY + 2));
 			}
 			this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
-			num = 0;
-			if ((num1 * 2 + 2) > 0)
+			i = 0;
+			if ((divX * 2 + 2) > 0)
 			{
 				do
 				{
 					// Sorting would reorder rows and break the row-to-mesh index mapping that the
 					// OK handler relies on.
-					this.dataGridView.Columns[num].SortMode = DataGridViewColumnSortMode.NotSortable;
-					num++;
+					this.dataGridView.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
+					i++;
 				}
-				while (num < (num1 * 2 + 2));
+				while (i < (divX * 2 + 2));
 			}
 		}
 
@@ -259,9 +255,8 @@ namespace TransView
 		{
 			this.button_ok = new Button();
 			this.button_cancel = new Button();
-			DataGridView dataGridView = new DataGridView();
-			this.dataGridView = dataGridView;
-			((ISupportInitialize)dataGridView).BeginInit();
+			this.dataGridView = new DataGridView();
+			((ISupportInitialize)this.dataGridView).BeginInit();
 			base.SuspendLayout();
 			this.button_ok.Anchor = AnchorStyles.Bottom;
 			this.button_ok.DialogResult = DialogResult.OK;
