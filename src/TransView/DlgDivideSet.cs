@@ -114,8 +114,8 @@ namespace TransView
 
         private void DlgDivideSet_Load(object sender, EventArgs e)
         {
-            numericUpDown_divnum_x.Value = (decimal)cData.divnum_X;
-            numericUpDown_divnum_y.Value = (decimal)cData.divnum_Y;
+            numericUpDown_divnum_x.Value = cData.divnum_X;
+            numericUpDown_divnum_y.Value = cData.divnum_Y;
         }
 
         private void button_ok_Click(object sender, EventArgs e)

@@ -31,10 +31,9 @@ namespace TransView
 
 		private void ReleaseComponents()
 		{
-			Container container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				container.Dispose();
+				this.components.Dispose();
 			}
 		}
 

@@ -76,10 +76,9 @@ namespace TransView
 
         private void DisposeComponents()
         {
-            System.ComponentModel.Container container = components;
-            if (container != null)
+            if (components != null)
             {
-                ((IDisposable)container).Dispose();
+                components.Dispose();
             }
         }
 
@@ -117,42 +116,38 @@ namespace TransView
             this.button_cancel.Text = "キャンセル";
             this.button_cancel.UseVisualStyleBackColor = true;
             this.button_cancel.Click += new System.EventHandler(this.button_cancel_Click);
-            decimal increment = new decimal(new int[4]
+            this.numericUpDown_point_size.Increment = new decimal(new int[4]
             {
                 2,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_point_size.Increment = increment;
             this.numericUpDown_point_size.Location = new System.Drawing.Point(103, 16);
-            decimal maximum = new decimal(new int[4]
+            this.numericUpDown_point_size.Maximum = new decimal(new int[4]
             {
                 11,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_point_size.Maximum = maximum;
-            decimal minimum = new decimal(new int[4]
+            this.numericUpDown_point_size.Minimum = new decimal(new int[4]
             {
                 3,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_point_size.Minimum = minimum;
             this.numericUpDown_point_size.Name = "numericUpDown_point_size";
             this.numericUpDown_point_size.Size = new System.Drawing.Size(56, 19);
             this.numericUpDown_point_size.TabIndex = 2;
-            decimal value = new decimal(new int[4]
+            this.numericUpDown_point_size.Value = new decimal(new int[4]
             {
                 5,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_point_size.Value = value;
             this.groupBox_grid_point.Controls.Add(this.numericUpDown_whole_move_speed);
             this.groupBox_grid_point.Controls.Add(this.label_whole_move_speed);
             this.groupBox_grid_point.Controls.Add(this.label_grid_point_size);
@@ -164,33 +159,30 @@ namespace TransView
             this.groupBox_grid_point.TabStop = false;
             this.groupBox_grid_point.Text = "グリッド";
             this.numericUpDown_whole_move_speed.Location = new System.Drawing.Point(103, 42);
-            decimal maximum2 = new decimal(new int[4]
+            this.numericUpDown_whole_move_speed.Maximum = new decimal(new int[4]
             {
                 5,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_whole_move_speed.Maximum = maximum2;
-            decimal minimum2 = new decimal(new int[4]
+            this.numericUpDown_whole_move_speed.Minimum = new decimal(new int[4]
             {
                 1,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_whole_move_speed.Minimum = minimum2;
             this.numericUpDown_whole_move_speed.Name = "numericUpDown_whole_move_speed";
             this.numericUpDown_whole_move_speed.Size = new System.Drawing.Size(56, 19);
             this.numericUpDown_whole_move_speed.TabIndex = 5;
-            decimal value2 = new decimal(new int[4]
+            this.numericUpDown_whole_move_speed.Value = new decimal(new int[4]
             {
                 3,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_whole_move_speed.Value = value2;
             this.label_whole_move_speed.AutoSize = true;
             this.label_whole_move_speed.Location = new System.Drawing.Point(8, 44);
             this.label_whole_move_speed.Name = "label_whole_move_speed";
@@ -212,25 +204,23 @@ namespace TransView
             this.groupBox_display.TabStop = false;
             this.groupBox_display.Text = "表示";
             this.numericUpDown_disp_off.Location = new System.Drawing.Point(102, 21);
-            decimal maximum3 = new decimal(new int[4]
+            this.numericUpDown_disp_off.Maximum = new decimal(new int[4]
             {
                 500,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_disp_off.Maximum = maximum3;
             this.numericUpDown_disp_off.Name = "numericUpDown_disp_off";
             this.numericUpDown_disp_off.Size = new System.Drawing.Size(56, 19);
             this.numericUpDown_disp_off.TabIndex = 6;
-            decimal value3 = new decimal(new int[4]
+            this.numericUpDown_disp_off.Value = new decimal(new int[4]
             {
                 48,
                 0,
                 0,
                 0
             });
-            this.numericUpDown_disp_off.Value = value3;
             this.label_disp_off.AutoSize = true;
             this.label_disp_off.Location = new System.Drawing.Point(7, 23);
             this.label_disp_off.Name = "label_disp_off";
@@ -268,12 +258,9 @@ namespace TransView
         /// </summary>
         private void DlgSetting_Load(object sender, EventArgs e)
         {
-            decimal value = (decimal)cData.point_size;
-            numericUpDown_point_size.Value = value;
-            decimal value2 = (decimal)cData.whole_move_interval;
-            numericUpDown_whole_move_speed.Value = value2;
-            decimal value3 = (decimal)cData.dsp_off;
-            numericUpDown_disp_off.Value = value3;
+            numericUpDown_point_size.Value = cData.point_size;
+            numericUpDown_whole_move_speed.Value = cData.whole_move_interval;
+            numericUpDown_disp_off.Value = cData.dsp_off;
             // The offset is still loaded and saved while hidden, so it keeps its stored value
             // through OK.
             groupBox_display.Visible = false;
@@ -285,13 +272,10 @@ namespace TransView
 
         private void button_ok_Click(object sender, EventArgs e)
         {
-            decimal value = numericUpDown_point_size.Value;
             // The cast to int truncates any fraction.
-            cData.point_size = (int)value;
-            decimal value2 = numericUpDown_whole_move_speed.Value;
-            cData.whole_move_interval = (int)value2;
-            decimal value3 = numericUpDown_disp_off.Value;
-            cData.dsp_off = (int)value3;
+            cData.point_size = (int)numericUpDown_point_size.Value;
+            cData.whole_move_interval = (int)numericUpDown_whole_move_speed.Value;
+            cData.dsp_off = (int)numericUpDown_disp_off.Value;
             Close();
         }
 
