@@ -29,15 +29,15 @@ namespace TransView
         {
             // If InitializeComponent throws, the partly built form is disposed before the
             // exception propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -163,14 +163,12 @@ namespace TransView
 		{
 			// 線色の設定で、描画クリアが失敗する対応
 			pictureBox_line_color.Image = null;
-			Rectangle rect;
 			lineColor = CData.getInstance().line_color;
 			// The control shows 255 minus the stored value. The stored value must be 0..255, or
 			// setting Value throws.
 			numericUpDown_transparency.Value = Convert.ToDecimal(255 - CData.getInstance().transparency);
 			SetButtonStatus();
-			rect = new Rectangle(20, 20, 100, 50);
-			this.DrawRect = rect;
+			this.DrawRect = new Rectangle(20, 20, 100, 50);
 		}
 
 		///参照ボタンを押したとき
@@ -198,7 +196,7 @@ namespace TransView
 			// Reverses the inversion, so the control value 0 draws fully opaque and 255 draws
 			// invisible.
 			alpha = (byte)(ALPHA_MAX - numericUpDown_transparency.Value);
-			pen = new Pen(Color.FromArgb(alpha, (int)lineColor.R, (int)lineColor.G, (int)lineColor.B));
+			pen = new Pen(Color.FromArgb(alpha, lineColor.R, lineColor.G, lineColor.B));
 			e.Graphics.DrawRectangle(pen, this.DrawRect);
 			pen.Dispose();
 		}
