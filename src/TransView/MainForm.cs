@@ -1307,8 +1307,7 @@ namespace TransView
 
 
 				// ボタン背景を赤に変更
-				Color	col = Color.Red;
-				button_grid_area_set.BackColor = col;
+				button_grid_area_set.BackColor = Color.Red;
 				button_grid_area_set.Text = "設定完了";
 			}else{
 				// 領域設定モードを解除
@@ -1321,8 +1320,7 @@ namespace TransView
 				cData.set_rect = false;
 
 				// ボタン背景を元に戻す
-				Color	col = System.Drawing.SystemColors.Control;
-				button_grid_area_set.BackColor = col;
+				button_grid_area_set.BackColor = System.Drawing.SystemColors.Control;
 				button_grid_area_set.Text = "領域設定";
 				button_undo.Enabled=cData.btn_undo;
 
@@ -1639,7 +1637,7 @@ namespace TransView
 			SolidBrush	brush = new SolidBrush(Color.FromArgb(transparency,col.R,col.G,col.B));		// 節点用のブラシ
 			Int32 pen_size = cData.point_size;
 			//点線化に使用
-			float[] tenlive = {3,5};
+			float[] dash_pattern = {3,5};
 			CData.CPoint[] pt;
 			Int32 dsp_off = cData.dsp_off;
 
@@ -1670,7 +1668,7 @@ namespace TransView
 			// GDI オブジェクトにはマージンが加えてあるのでそれを抜いた座標に対して描画して調整
 			if(cData.reversal_v){
 				//上下反転の時は縦線を点線に
-				pen2.DashPattern = tenlive;
+				pen2.DashPattern = dash_pattern;
 			}
 			// mesh is indexed [x][y] with divnum+1 points per axis; lines along Y run from iy to
 			// iy+1, so iy stops one short of div_y.
@@ -1686,7 +1684,7 @@ namespace TransView
 
 			if(cData.reversal_h){
 				//左右反転の時は横線を点線に
-				pen3.DashPattern = tenlive;
+				pen3.DashPattern = dash_pattern;
 			}
 			for(Int32 iy=0;iy<=div_y;iy++){
 				for(Int32 ix=0;ix<div_x;ix++){
@@ -1830,7 +1828,7 @@ namespace TransView
 		}
 
 		// マウスボタン解放処理
-		unsafe private void MouseUp()
+		new unsafe private void MouseUp()
 		{
 			// Point drags are not recorded while the area-setting mode is on, since that mode
 			// edits the four rectangle corners rather than the mesh.
@@ -2094,25 +2092,25 @@ namespace TransView
 			bmp = new Bitmap(width,height,PixelFormat.Format8bppIndexed);
 
 			//画像をロックしてポインタを取得
-			BitmapData	srcData;
-			srcData = bmp.LockBits(new Rectangle(0,0,width,height),ImageLockMode.ReadWrite,
+			BitmapData	dataDst;
+			dataDst = bmp.LockBits(new Rectangle(0,0,width,height),ImageLockMode.ReadWrite,
 				bmp.PixelFormat);
 
 			// The 8bpp output reuses the source palette, so the converted indices only show
 			// correctly when cData.src_pal matches the image the indices were taken from.
 			bmp.Palette = cData.src_pal;
 
-			IntPtr ptr = srcData.Scan0;
+			IntPtr ptr = dataDst.Scan0;
 			byte *buff = (byte *)ptr.ToPointer();
 
 			for(int y = 0;y < height; y++){
 				//読込み元がStrideなしなので、int型のまま処理可能
 				for(int x = 0;x < width; x+= 1){
-					buff[srcData.Stride * y + x] = pImgData[x];
+					buff[dataDst.Stride * y + x] = pImgData[x];
 				}
 				pImgData += width;
 			}
-			bmp.UnlockBits(srcData);
+			bmp.UnlockBits(dataDst);
 			
 			//退避
 			bmpDst = bmp;
@@ -2165,16 +2163,12 @@ namespace TransView
 		{
 			if(cData.reversal_h){
 				// 指定の場合、ボタンを赤くする
-				Color	col = Color.Red;
-				button_Reversal_left_right.BackColor = col;
-				Color	fcol = Color.White;
-				button_Reversal_left_right.ForeColor = fcol;
+				button_Reversal_left_right.BackColor = Color.Red;
+				button_Reversal_left_right.ForeColor = Color.White;
 			}else{
 				// 指定されてない場合、ボタンを元に戻す
-				Color	col = SystemColors.Control;
-				button_Reversal_left_right.BackColor = col;
-				Color	fcol = Color.Black;
-				button_Reversal_left_right.ForeColor = fcol;
+				button_Reversal_left_right.BackColor = SystemColors.Control;
+				button_Reversal_left_right.ForeColor = Color.Black;
 			}
 		}
 		// 上下反転の反映
@@ -2182,16 +2176,12 @@ namespace TransView
 		{
 			if(cData.reversal_v){
 				// 指定の場合、ボタンを赤くする
-				Color	col = Color.Red;
-				button_Reversal_up_down.BackColor = col;
-				Color	fcol = Color.White;
-				button_Reversal_up_down.ForeColor = fcol;
+				button_Reversal_up_down.BackColor = Color.Red;
+				button_Reversal_up_down.ForeColor = Color.White;
 			}else{
 				// 指定されてない場合、ボタンを元に戻す
-				Color	col = SystemColors.Control;
-				button_Reversal_up_down.BackColor = col;
-				Color	fcol = Color.Black;
-				button_Reversal_up_down.ForeColor = fcol;
+				button_Reversal_up_down.BackColor = SystemColors.Control;
+				button_Reversal_up_down.ForeColor = Color.Black;
 			}
 		}
 		// 新規ボタンで左右反転、上下反転の状態をリセットする
